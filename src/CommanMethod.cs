@@ -7,7 +7,6 @@ using System.Text;
 using Android.Content;
 using Android.Graphics;
 using Android.Net;
-using Android.Net.Wifi;
 using Android.Util;
 using eGuardScanner.Model;
 using eGuardScanner.Model.BDO;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
-using Android.Hardware;
-using Android.Icu.Util;
 using Android.OS;
 using Android.Text;
 using Android.Util;
@@ -11,10 +9,7 @@ using Android.Views;
 using Android.Widget;
 using eGuardScanner.Model;
 using eGuardScanner.Model.BDO;
-using Java.Util;
 using Android.Net;
-using Android.Net.Wifi;
-using eGuardScanner.Model.BDO.ReturnParameter;
 
 namespace eGuardScanner
 {

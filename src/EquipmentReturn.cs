@@ -62,6 +62,7 @@ namespace eGuardScanner
             txtVehicle = FindViewById<TextView>(Resource.Id.txtVehicle);
             txtMessage = FindViewById<TextView>(Resource.Id.txtMessage);
             txtSearch.FocusChange += TxtSearch_FocusChange;
+            txtSearch.TextChanged += TxtSearch_TextChanged;
             try
             {
                 Context context = ApplicationContext;

@@ -8,17 +8,13 @@ using eGuardScanner.Model;
 using Android.Net;
 using Newtonsoft.Json;
 using Android.Content;
-using Android.Database;
 using Android.Graphics;
 using System.Linq;
-using Java.Reflect;
 using System.Collections.Generic;
-using Android.Provider;
 using Java.Lang;
 using Android.Util;
 using Android.Views;
 using Toolbar = Android.Widget.Toolbar;
-using Android.Media;
 
 namespace eGuardScanner
 {
@@ -294,10 +290,10 @@ namespace eGuardScanner
             progress.Show();
             try
             {
-                // This test is never true while the header row is present, so submitting with no
-                // real scans sends an empty list.
-                if (equipmentList.Count < 1)
+                // The header row is always present, so fewer than 2 rows means nothing was scanned.
+                if (equipmentList.Count < 2)
                 {
+                    progress.Hide();
                     var toast1 = Toast.MakeText(Android.App.Application.Context, "Please add the equipment", ToastLength.Long);                    
                     toast1.Show();
                     return;

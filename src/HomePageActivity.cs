@@ -7,14 +7,11 @@ using Android;
 using Android.Content;
 using System.Reflection;
 using Android.Content.PM;
-using Android.Database;
 using eGuardScanner.Model;
 using eGuardScanner.Model.BDO;
-using Android.Provider;
 using Android.Util;
 using Android.Views;
 using Toolbar = Android.Widget.Toolbar;
-using Android.Media;
 namespace eGuardScanner
 {
     [Activity(Label = "HomePageActivity", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
@@ -121,13 +118,13 @@ namespace eGuardScanner
             try
             {
 
-                // Blanking LoginId and Password in the shared preferences file ends the saved
+                // Blanking UserId and Password in the shared preferences file ends the saved
                 // login for the next start.
                 var editor = Application.Context.GetSharedPreferences("eGuardScanner.Preferences", FileCreationMode.Private).Edit();
                 // Each PutString is committed at once, so the later Apply and Commit write nothing
                 // new.
                 editor.PutString("CurrentButton", "").Commit();
-                editor.PutString("LoginId", "").Commit();
+                editor.PutString("UserId", "").Commit();
                 editor.PutString("Password", "").Commit();
                 editor.Apply();
                 editor.Commit();

@@ -1,6 +1,5 @@
 using Android.Content;
 using Android.Graphics;
-using Android.Locations;
 using eGuardScanner.Model;
 using eGuardScanner.Model.BDO;
 using System;

@@ -22,6 +22,7 @@ namespace eGuardScanner.Model
         HttpClient client;
         string serviceUrl;
         string eTruckTrackingServiceUrl;
+        string identityServiceUrl;
         public List<UPCBDO> listUPC { get; set; }
         public bool isSaved { get; set; }
         public bool isReturned { get; set; }
@@ -48,6 +49,7 @@ namespace eGuardScanner.Model
             // as-is and is not treated as missing.
             serviceUrl = prefs.Contains("ServiceUrl") ? prefs.GetString("ServiceUrl", "") : serviceUrl;
             eTruckTrackingServiceUrl = prefs.Contains("eTruckTrackingServiceUrl") ? prefs.GetString("eTruckTrackingServiceUrl", "") : eTruckTrackingServiceUrl;
+            identityServiceUrl = prefs.Contains("IdentityServiceUrl") ? prefs.GetString("IdentityServiceUrl", "") : "https://api.appvendor.example/IDAMService";
         }
 
 
@@ -128,7 +130,7 @@ namespace eGuardScanner.Model
         }
 
         /// <summary>
-        /// Uses a fixed identity service address, not the configurable service URLs. The cont
+        /// Uses the identity service address (preference IdentityServiceUrl), not the service URLs. The cont
         /// parameter is not used. The response is not disposed. UserBdo stays null if the login
         /// fails.
         /// </summary>
@@ -136,7 +138,7 @@ namespace eGuardScanner.Model
         {
             try
             {
-                Uri uri = new Uri("https://api.appvendor.example/IDAMService" + "/api/service/AuthenticateUserNew/ ");
+                Uri uri = new Uri(identityServiceUrl + "/api/service/AuthenticateUserNew/ ");
                 var content = new StringContent(JsonConvert.SerializeObject(login), Encoding.UTF8, "application/json");
                 var request = new HttpRequestMessage() { RequestUri = uri, Method = HttpMethod.Post, Content = content };
 
