@@ -36,7 +36,7 @@ namespace ReplacementServices
         public List<EquipmentBDO> Equipment { get; set; }
         public List<UPCBDO> Products { get; set; }
         public List<DriverEquipmentDetailBDO> Rows { get; } = new();
-        public List<ErrorLogBDO> EventLogs { get; } = new();
+        public System.Collections.Concurrent.ConcurrentQueue<ErrorLogBDO> EventLogs { get; } = new();
         public Dictionary<string, string> Tokens { get; } = new();
         public HashSet<string> Sessions { get; } = new();
     }
@@ -91,7 +91,7 @@ namespace ReplacementServices
 
             app.MapPost(tracker + "SaveEventLog", (ErrorLogBDO log) =>
             {
-                lock (gate) d.EventLogs.Add(log);
+                d.EventLogs.Enqueue(log);
                 Console.WriteLine($"event log {log.ErrDateTime:s} {log.AppName} user {log.UserID}: {log.ErrDescription}");
                 return Results.Json("ok");
             });
