@@ -77,7 +77,7 @@ namespace Android.App
     public class Dialog
     {
         internal readonly Context Owner;
-        public Dialog(Context context) { Owner = context; }
+        internal Dialog(Context context) { Owner = context; }
         public Window Window { get; } = new Window();
         public void SetCancelable(bool flag) { }
         public virtual void Show() { }
@@ -87,10 +87,10 @@ namespace Android.App
     /// <summary>The open alert dialog is the device's: title, message and buttons.</summary>
     public class AlertDialog : Dialog
     {
-        public AlertDialog(Context context) : base(context) { }
-        public string Title { get; internal set; }
-        public string Message { get; internal set; }
-        public List<(string Text, EventHandler<DialogClickEventArgs> Handler)> Buttons { get; } = new List<(string, EventHandler<DialogClickEventArgs>)>();
+        internal AlertDialog(Context context) : base(context) { }
+        internal string Title;
+        internal string Message;
+        internal readonly List<(string Text, int Which, EventHandler<DialogClickEventArgs> Handler)> Buttons = new List<(string, int, EventHandler<DialogClickEventArgs>)>();
 
         public void SetMessage(string message) => Message = message;
         public override void Show() => Device.Current.Alert = this;
@@ -102,8 +102,8 @@ namespace Android.App
             public Builder(Context context) { dialog = new AlertDialog(context); }
             public Builder SetTitle(string title) { dialog.Title = title; return this; }
             public Builder SetMessage(string message) { dialog.Message = message; return this; }
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.Buttons.Add((text, handler)); return this; }
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.Buttons.Add((text, handler)); return this; }
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.Buttons.Add((text, -1, handler)); return this; }
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.Buttons.Add((text, -2, handler)); return this; }
             public AlertDialog Create() => dialog;
             public AlertDialog Show() { dialog.Show(); return dialog; }
         }

@@ -46,8 +46,7 @@ namespace Android.Content
 
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which) { Which = which; }
-        public int Which { get; }
+        internal DialogClickEventArgs(int which) { }
     }
 
     public interface ISharedPreferences

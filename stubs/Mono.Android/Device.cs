@@ -23,7 +23,7 @@ namespace StandInDevice
 
     public class Device
     {
-        public const int Width = 1080, Height = 1920, StatusBarHeight = 63;
+        internal const int Width = 1080, Height = 1920, StatusBarHeight = 63;
         internal static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
 
         public static Device Current { get; private set; }
@@ -163,10 +163,11 @@ namespace StandInDevice
         public string Button(string text)
         {
             var alert = Alert;
-            var button = alert?.Buttons.FirstOrDefault(b => b.Text == text);
-            if (button?.Text == null) return "no dialog button " + text;
+            int index = alert?.Buttons.FindIndex(b => b.Text == text) ?? -1;
+            if (index < 0) return "no dialog button " + text;
+            var (_, which, handler) = alert.Buttons[index];
             Alert = null;
-            Run(() => button.Value.Handler?.Invoke(alert, new Android.Content.DialogClickEventArgs(alert.Buttons.IndexOf(button.Value) == 0 ? -1 : -2)));
+            Run(() => handler?.Invoke(alert, new Android.Content.DialogClickEventArgs(which)));
             return null;
         }
 

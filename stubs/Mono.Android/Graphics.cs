@@ -9,7 +9,7 @@ namespace Android.Graphics
 {
     public struct Color
     {
-        public int Argb;
+        internal int Argb;
         public static Color ParseColor(string colorString) =>
             new Color { Argb = unchecked((int)(0xFF000000 | uint.Parse(colorString.TrimStart('#'), NumberStyles.HexNumber))) };
         public override string ToString() => "#" + (Argb & 0xFFFFFF).ToString("X6");
@@ -17,10 +17,7 @@ namespace Android.Graphics
 
     public class Rect
     {
-        public int Left { get; set; }
         public int Top { get; set; }
-        public int Right { get; set; }
-        public int Bottom { get; set; }
     }
 
     /// <summary>A bitmap has a size and blank pixels.</summary>
@@ -28,7 +25,7 @@ namespace Android.Graphics
     {
         public enum CompressFormat { Jpeg, Png, Webp }
 
-        public Bitmap(int width, int height) { Width = width; Height = height; }
+        internal Bitmap(int width, int height) { Width = width; Height = height; }
         public int Width { get; }
         public int Height { get; }
 

@@ -9,7 +9,7 @@ namespace Java.IO
     public class File
     {
         readonly string path;
-        public File(string path) { this.path = path; }
+        internal File(string path) { this.path = path; }
         public override string ToString() => path;
     }
 

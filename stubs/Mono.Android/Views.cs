@@ -21,11 +21,11 @@ namespace Android.Views
     {
         public View(Context context) { Context = context; }
 
-        public Context Context { get; }
+        internal readonly Context Context;
         public int Id { get; set; }
         public ViewStates Visibility { get; set; }
         public bool Enabled { get; set; } = true;
-        public int BackgroundResource { get; private set; }
+        internal int BackgroundResource { get; private set; }
         internal ViewGroup Parent;
         public object WindowToken => Context;
         public bool DrawingCacheEnabled { get; set; }
@@ -36,8 +36,7 @@ namespace Android.Views
 
         public class FocusChangeEventArgs : EventArgs
         {
-            public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; }
-            public bool HasFocus { get; }
+            internal FocusChangeEventArgs(bool hasFocus) { }
         }
 
         internal bool Shown => Visibility == ViewStates.Visible && (Parent == null || Parent.Shown);
@@ -66,8 +65,6 @@ namespace Android.Views
         public void GetWindowVisibleDisplayFrame(Rect outRect)
         {
             outRect.Top = Device.StatusBarHeight;
-            outRect.Right = Device.Width;
-            outRect.Bottom = Device.Height;
         }
     }
 

@@ -29,7 +29,7 @@ namespace Android.Widget
     {
         string text = "";
         public TextView(Context context) : base(context) { }
-        public Color TextColor { get; private set; }
+        internal Color TextColor { get; private set; }
         public event EventHandler<Text.TextChangedEventArgs> TextChanged;
 
         /// <summary>Setting the text raises TextChanged once.</summary>
@@ -58,7 +58,7 @@ namespace Android.Widget
     public class ImageView : View
     {
         public ImageView(Context context) : base(context) { }
-        public int ImageResource { get; private set; }
+        internal int ImageResource { get; private set; }
         public void SetImageResource(int resId) => ImageResource = resId;
     }
 
@@ -117,7 +117,7 @@ namespace Android.Widget
     public class Spinner : AdapterView
     {
         public Spinner(Context context) : base(context) { }
-        public int SelectedItemPosition { get; private set; } = -1;
+        internal int SelectedItemPosition { get; private set; } = -1;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
 
         /// <summary>As when a device first lays the spinner out, item 0 is selected.</summary>

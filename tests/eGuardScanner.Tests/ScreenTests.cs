@@ -136,6 +136,7 @@ namespace eGuardScanner.Tests
             Assert.All(new[] { "imgProgressInfo", "imgProgressVSM", "imgProgressTrailer", "imgProgressCaseLabel" }, i => Assert.Equal(ok, app.Image(i)));
             Assert.True(app.Device.View("btnDispatch").Enabled);
             Assert.Equal("Driver information is verified and ready for dispatch.", app.Text("txtMessge"));
+            Assert.Equal("#5CC355", ((TextView)app.Device.View("txtMessge")).TextColor.ToString());
         }
 
         [Fact]
@@ -147,6 +148,7 @@ namespace eGuardScanner.Tests
             Assert.Equal("", app.Text("txtDriver"));
             Assert.Equal(error, app.Image("imgProgressVSM"));
             Assert.False(app.Device.View("btnDispatch").Enabled);
+            Assert.Equal("#D72A05", ((TextView)app.Device.View("txtMessge")).TextColor.ToString());
             app.Verify("T101", "VSM9999");
             Assert.Equal("Driver information not verified. Please enter the correct detail.", app.Text("txtMessge"));
         }
@@ -155,7 +157,7 @@ namespace eGuardScanner.Tests
         public void TrailerBarcodeIsCutWhenFocusLeaves()
         {
             using var app = new TestApp();
-            app.Verify("00000000000000000000T101 ");
+            app.Verify("00000000000000000000T101");
             Assert.Equal("T101", app.Text("lblTrailer"));
             Assert.Equal("1001", app.Text("txtDriver"));
         }
