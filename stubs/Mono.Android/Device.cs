@@ -51,7 +51,6 @@ namespace StandInDevice
         public string DataFolder { get; }
         public bool Offline { get; set; }
         public bool Ended { get; private set; }
-        public event Action AppEnded;
         public IReadOnlyList<Activity> Activities => stack;
         public Activity Top => stack.LastOrDefault();
         public List<string> Toasts { get; } = new List<string>();
@@ -95,7 +94,6 @@ namespace StandInDevice
         {
             EndTask();
             Ended = true;
-            AppEnded?.Invoke();
         }
 
         internal int Write(char level, string tag, string msg)
