@@ -14,13 +14,8 @@ namespace ReplacementServices
     }
 
     /// <summary>A dispatch sheet and what the app has done with it.</summary>
-    public class Sheet
+    public class Sheet : DriverVehicleBDO
     {
-        public string Driver { get; set; }
-        public string Vehicle { get; set; }
-        public string Trailer { get; set; }
-        public string VSM { get; set; }
-        public string CaseLabel { get; set; }
         public int? DispatchedBy { get; set; }
         public DateTime? DeliveryDate { get; set; }
         public bool Returned { get; set; }
