@@ -36,16 +36,9 @@ while (!device.Ended && (line = Console.ReadLine()) != null)
             "row" when words.Length > 3 && int.TryParse(words[2], out var r) => device.Row(words[1], r, words[3]),
             "menu" => device.Menu(Rest(1)),
             "button" => device.Button(Rest(1)),
-            "start" when words.Length > 1 => Start(words[1]),
+            "start" when words.Length > 1 => device.Start(words[1]) == null ? "no activity " + words[1] : null,
             _ => "commands: type ID TEXT | tap ID | pick ID N | row ID N CHILD | menu TITLE | button TEXT | start NAME"
         };
         if (answer != null) Console.WriteLine("  " + answer);
     });
-}
-
-string Start(string name)
-{
-    if (!device.App.GetTypes().Any(t => t.Name == name && typeof(Android.App.Activity).IsAssignableFrom(t))) return "no activity " + name;
-    device.Start(name);
-    return null;
 }

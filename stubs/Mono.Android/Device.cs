@@ -61,7 +61,12 @@ namespace StandInDevice
 
         /// <summary>Launches the activity whose [Activity] has MainLauncher = true.</summary>
         public Activity Launch() => Start(App.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true));
-        public Activity Start(string name) => Start(App.GetTypes().First(t => t.Name == name && typeof(Activity).IsAssignableFrom(t)));
+        /// <summary>Starts the activity class of that name; null when the app has none.</summary>
+        public Activity Start(string name)
+        {
+            var type = App.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Activity).IsAssignableFrom(t));
+            return type == null ? null : Start(type);
+        }
 
         public Activity Start(Type activity)
         {
@@ -117,11 +122,11 @@ namespace StandInDevice
 
         // ---- touch input: each answers null when done, else why nothing was done ----
 
+        int? IdOf(string name) => (int?)resource.GetNestedType("Id").GetField(name)?.GetRawConstantValue();
+
         public View View(string id)
         {
-            var field = resource.GetNestedType("Id").GetField(id);
-            if (field == null) return null;
-            int value = (int)field.GetRawConstantValue();
+            if (!(IdOf(id) is int value)) return null;
             return Fragment?.View?.FindViewById(value) ?? Top?.FindViewById(value);
         }
 
@@ -145,8 +150,7 @@ namespace StandInDevice
         public string Row(string id, int position, string child) => Input(id, v =>
         {
             if (!(v is ListView l) || l.Adapter == null || position < 0 || position >= l.Adapter.Count) return "no row " + position + " in " + id;
-            var field = resource.GetNestedType("Id").GetField(child);
-            var c = field == null ? null : l.Adapter.GetView(position, null, l).FindViewById((int)field.GetRawConstantValue());
+            var c = IdOf(child) is int value ? l.Adapter.GetView(position, null, l).FindViewById(value) : null;
             return c == null ? "no view " + child + " in row " + position : Tap(c);
         });
 
