@@ -149,8 +149,8 @@ namespace eGuardScanner
                
                 Java.Lang.Process mLogcatProc;
                 // The "-s" filter returns only entries with the eTruckTracking tag, which matches
-                // the dialog's TAG.
-                mLogcatProc = Java.Lang.Runtime.GetRuntime().Exec("logcat -s eTruckTracking");
+                // the dialog's TAG; "-d" dumps the log kept so far and ends.
+                mLogcatProc = Java.Lang.Runtime.GetRuntime().Exec("logcat -d -s eTruckTracking");
 
                 BufferedWriter mBufferedWriter = new BufferedWriter(
                                            new OutputStreamWriter(mLogcatProc.OutputStream));
@@ -158,15 +158,17 @@ namespace eGuardScanner
                 BufferedReader mBufferedReader = new BufferedReader(new InputStreamReader(mLogcatProc.InputStream));
                 
                 StringBuilder mStringBuilder = new StringBuilder();
-                // Ready() is false once no buffered output is waiting, so the loop collects only
-                // what logcat has emitted so far and does not block for more.
-                while (mBufferedReader.Ready())
+                // The loop reads the dump to its end, so no line is lost while logcat is still
+                // starting.
+                string mLine;
+                while ((mLine = mBufferedReader.ReadLine()) != null)
                 {
                     
                     
-                mStringBuilder.Append(mBufferedReader.ReadLine() + "\r\n");
+                mStringBuilder.Append(mLine + "\r\n");
                 
                 }
+                mLogcatProc.Destroy();
                 var errorString = mStringBuilder.ToString();
 
                 // Only the last maxLength characters go to the database; example: a 25,000-char

@@ -188,14 +188,15 @@ namespace eGuardScanner
         {
             try
             {
-                // Others is not collected, so it is never sent even when ticked.
+                // The list is built afresh on each Save, so a second Save does not resend earlier
+                // rows.
+                this.lstDriverBdo.Clear();
                 AddCheckBoxvalues(chkHandTruck);
                 AddCheckBoxvalues(chkPumpJack);
                 AddCheckBoxvalues(chkRollers);
                 AddCheckBoxvalues(chkUBoat);
+                AddCheckBoxvalues(chkOthers);
                 var service=new RestService();
-                // The list is a field and never cleared, so a second Save resends earlier rows
-                // along with the new ones.
                 await service.SaveDriverEquipmentInfo(this.lstDriverBdo);
                 if (service.EqupStatus.ToLower() == "ok")
                 {
@@ -217,7 +218,9 @@ namespace eGuardScanner
                 }
             }
             catch(Exception ex)
-            { }
+            {
+                Toast.MakeText(Application.Context, "There is some error . Please connect with support team.", ToastLength.Long).Show();
+            }
         }
 
         private async void SaveData()

@@ -417,6 +417,7 @@ namespace eGuardScanner
                 // The list is emptied after submit, so pressing the button again skips the
                 // equipment update unless a new search is run.
                 equipmentList.Clear();
+                equipmentAdapter.NotifyDataSetChanged();
                 txtMessage.Visibility = Android.Views.ViewStates.Visible;
                 txtMessage.Text = toaststring;
                 // The message is shown in green whatever the service returned. Only an exception

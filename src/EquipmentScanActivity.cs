@@ -355,10 +355,9 @@ namespace eGuardScanner
             }
             catch (System.Exception e)
             {
-                // A failed save only closes the spinner; no message is shown, so the user sees no
-                // result.
+                // A failed save closes the spinner and shows the support message.
                 progress.Hide();
-                
+                Toast.MakeText(Android.App.Application.Context, "There is some error . Please connect with support team.", ToastLength.Long).Show();
             }
         }
         /// <summary>

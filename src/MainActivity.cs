@@ -281,9 +281,11 @@ namespace eGuardScanner
             }
             catch (Exception ex)
             {
-                // An exception only hides the spinner; the message and icons stay as they were
-                // before the tap.
+                // An exception hides the spinner, logs the error and shows the support message.
                 progress.Hide();
+                Android.Util.Log.Error(TAG, "BtnVerify_Click_Error :" + ex.Message);
+                txtMessage.Text = "There is some error. Please connect with Example IT Support Team.";
+                txtMessage.SetTextColor(Android.Graphics.Color.ParseColor("#D72A05"));
             }
         }
 
@@ -473,7 +475,7 @@ namespace eGuardScanner
 
         /// <summary>
         /// Blanks every scanned and returned field, hides the message and the four icons, and puts
-        /// focus back on the trailer field. Dispatch keeps its current enabled state.
+        /// focus back on the trailer field. Dispatch is disabled until the next successful Verify.
         /// </summary>
         private void ClearAll()
         {
@@ -494,6 +496,8 @@ namespace eGuardScanner
                 imgProgressVSM.Visibility = ViewStates.Gone;
                 imgProgressTrailer.Visibility = ViewStates.Gone;
                 imgProgressCaseLabel.Visibility = ViewStates.Gone;
+                btnDispatch.SetBackgroundResource(Resource.Drawable.Send_A_dispatch_button);
+                btnDispatch.Enabled = false;
             }
             catch (Exception ex)
             {

@@ -80,11 +80,11 @@ namespace eGuardScanner
         }
 
         /// <summary>
-        /// Unlike IsCurrentStop this does not trim Status, so "A " with trailing padding returns
-        /// false.
+        /// Like IsCurrentStop this trims Status, so "A " with trailing padding still matches.
         /// </summary>
         public static bool IsArrivedOrLoadingStop(int Stop, string Status)
         {
+            Status = Status.Trim();
             if ((Stop == 0) || (Stop == 100))
             {
                 return false;
@@ -142,11 +142,18 @@ namespace eGuardScanner
 
 
         /// <summary>
-        /// Returns the setting options, not the ReasonOptions strings.
+        /// Returns the ReasonOptions strings, in their declared order.
         /// </summary>
         public static List<string> PupulateReasonDropdownList()
         {
-            return GetSettingDropdownListItems();
+            List<string> Items = new List<string>();
+            Items.Add(Utility.ReasonOptions.StoreClosed);
+            Items.Add(Utility.ReasonOptions.CustomerNotReady);
+            Items.Add(Utility.ReasonOptions.NoHelp);
+            Items.Add(Utility.ReasonOptions.UnloadingBlocked);
+            Items.Add(Utility.ReasonOptions.NoFund);
+            Items.Add(Utility.ReasonOptions.PoliceActivity);
+            return Items;
         }
 
         /// <summary>

@@ -163,6 +163,10 @@ namespace eGuardScanner
                             .SetTitle("Internet connectivity error.")
                             .Show();
                 }
+                else
+                {
+                    Toast.MakeText(this, "Error occurred. Please contact helpdesk.", ToastLength.Long).Show();
+                }
                 Android.Util.Log.Error("LoginUser_", ex.Message + Utility.LogErrorLineNumber(ex, "LoginUser"));
                 return;
             }
@@ -209,6 +213,10 @@ namespace eGuardScanner
                             {
                                 Toast.MakeText(this, "Error occurred. Please contact helpdesk.", ToastLength.Long).Show();
                             }
+                            else
+                            {
+                                Toast.MakeText(this, "Invalid user id or password:" + userId + CurrentUser.Status, ToastLength.Long).Show();
+                            }
                         }
                         else
                         {
@@ -223,7 +231,7 @@ namespace eGuardScanner
                 Android.Util.Log.Error(TAG, "Error: " + ex.Message +
                    Utility.LogErrorLineNumber(ex, System.Reflection.MethodBase.GetCurrentMethod().ToString()) + ".");
             }
-            progress.Hide();
+            progress.Dismiss();
         }
 
         protected void SaveServiceURL(string eGuardScannerServiceUrl, string eTruckTrackingServiceUrl)
@@ -255,7 +263,7 @@ namespace eGuardScanner
                 ISharedPreferencesEditor editor = Android.App.Application.Context.GetSharedPreferences("eGuardScanner.Preferences", FileCreationMode.Private).Edit();
                 editor.PutString("UserId", userId); //set your string key and values here.
                 editor.Commit();
-                editor.PutString("Password", password); //set your string key and values here.
+                editor.PutString("Password", ""); // the password itself is not kept on the device
                 editor.Commit();
                 editor.PutString("LastLoginTime", DateTime.Today.ToString("MM/dd/yyyy")); //set your string key and values here.
                 editor.Commit();

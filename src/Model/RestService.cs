@@ -387,11 +387,10 @@ namespace eGuardScanner.Model
             }
             catch (Exception e)
             {
-                // listEquipment is null until a successful call has set it, so this line throws in
-                // that case.
-                listEquipment.EquipmentName = "test Equp";
-                listEquipment.ScanCode = "100";
+                // The failure goes on to the caller, which reports it; listEquipment keeps its
+                // previous value.
                 var message = e.Message;
+                throw;
             }
             finally
             {

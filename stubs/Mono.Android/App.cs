@@ -82,6 +82,7 @@ namespace Android.App
         public void SetCancelable(bool flag) { }
         public virtual void Show() { }
         public virtual void Hide() { }
+        public void Dismiss() => Hide();
     }
 
     /// <summary>The open alert dialog is the device's: title, message and buttons.</summary>

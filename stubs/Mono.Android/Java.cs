@@ -23,8 +23,6 @@ namespace Java.IO
     {
         readonly StreamReader reader;
         public BufferedReader(InputStreamReader input) { reader = input.Reader; }
-        /// <summary>True while buffered input is waiting.</summary>
-        public bool Ready() => reader.Peek() >= 0;
         public string ReadLine() => reader.ReadLine();
     }
 
@@ -46,14 +44,15 @@ namespace Java.Lang
     {
         public Stream InputStream { get; internal set; }
         public Stream OutputStream { get; } = new MemoryStream();
+        public void Destroy() => InputStream.Dispose();
     }
 
     public class Runtime
     {
         public static Runtime GetRuntime() => new Runtime();
 
-        /// <summary>Runs "logcat -s TAG...": a process whose output holds the buffered log lines of
-        /// those tags. No other program is on the device.</summary>
+        /// <summary>Runs "logcat [-d] -s TAG...": a process whose output holds the buffered log lines
+        /// of those tags, then ends. No other program is on the device.</summary>
         public Process Exec(string prog)
         {
             var args = prog.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);

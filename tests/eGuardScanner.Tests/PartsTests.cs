@@ -28,8 +28,11 @@ namespace eGuardScanner.Tests
             Assert.Equal("2", app.Text("txtRollersCount"));
             app.Do(app.Device.Tap("imgMinus"), app.Device.Tap("imgMinus"), app.Device.Tap("imgMinus"));
             Assert.Equal("0", app.Text("txtRollersCount"));
-            app.Do(app.Device.Tap("chkHandtruck"), app.Device.Tap("chkOthers"), app.Device.Tap("btnSave"));
-            Assert.Equal(new[] { "Hand Truck", "Rollers" }, app.Data.Rows.Select(r => r.EquipmentName));
+            app.Do(app.Device.Tap("chkHandtruck"));
+            TestApp.Failing("ServiceUrl", () => app.Do(app.Device.Tap("btnSave")));
+            Assert.Empty(app.Data.Rows);
+            app.Do(app.Device.Tap("chkOthers"), app.Device.Tap("btnSave"));
+            Assert.Equal(new[] { "Hand Truck", "Rollers", "Others" }, app.Data.Rows.Select(r => r.EquipmentName));
             Assert.All(app.Data.Rows, r => Assert.Equal((1001, 1, "12/13/2026", "T101"), (r.Driver, r.StatusId, r.DeliveryDate, r.Trailer)));
             Assert.Equal("Equipment detail has been saved.", app.LastToast);
             Assert.Null(app.Device.Fragment);
@@ -107,7 +110,7 @@ namespace eGuardScanner.Tests
             Assert.False(Utility.IsCurrentStop(100, "A"));
             Assert.True(Utility.IsArrivedOrLoadingStop(2, "A"));
             Assert.True(Utility.IsArrivedOrLoadingStop(2, "L"));
-            Assert.False(Utility.IsArrivedOrLoadingStop(2, "A "));
+            Assert.True(Utility.IsArrivedOrLoadingStop(2, "A "));
             Assert.False(Utility.IsArrivedOrLoadingStop(100, "L"));
         }
 
@@ -123,7 +126,8 @@ namespace eGuardScanner.Tests
                 Assert.Equal(new[] { picture }, list("S", true));
                 Assert.Equal(new[] { skip, picture }, list("B", true));
             }
-            Assert.Equal(new[] { skip, next, picture }, Utility.PupulateReasonDropdownList());
+            Assert.Equal(new[] { "Store is closed", "Store is open but customer is not ready", "Store is open but they have no help",
+                "Unloading area blocked", "No Funds", "Police / Fire Department activity" }, Utility.PupulateReasonDropdownList());
         }
 
         [Fact]
@@ -145,6 +149,18 @@ namespace eGuardScanner.Tests
             Assert.Equal((400, 300), Load(Png(400, 300), 100, 1000));
             Assert.Null(Utility.BitmapHelpers.LoadAndResizeBitmap(System.IO.Path.Combine(dir, "missing.png"), 100, 100));
             Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ScanLookupThatFailsReachesTheCallerAndKeepsTheEarlierEquipment()
+        {
+            using var app = new TestApp();
+            var rest = new RestService();
+            rest.GetScannedEquipmentInfo("EQROLLERS0003").GetAwaiter().GetResult();
+            app.Services.StopAsync().GetAwaiter().GetResult();
+            Assert.ThrowsAny<System.Net.Http.HttpRequestException>(() => rest.GetScannedEquipmentInfo("EQDOLLY00006").GetAwaiter().GetResult());
+            Assert.Equal(("Rollers", "EQROLLERS0003"), (rest.listEquipment.EquipmentName, rest.listEquipment.ScanCode));
+            Assert.ThrowsAny<System.Net.Http.HttpRequestException>(() => new RestService().GetScannedEquipmentInfo("EQDOLLY00006").GetAwaiter().GetResult());
         }
 
         [Fact]

@@ -46,7 +46,7 @@ namespace eGuardScanner.Tests
             Assert.EndsWith("/eGuardScannerService/api/service/", TestApp.Prefs.GetString("ServiceUrl", ""));
             Assert.EndsWith("/TrackerService/api/service/", TestApp.Prefs.GetString("eTruckTrackingServiceUrl", ""));
             Assert.Equal("guard1", TestApp.Prefs.GetString("UserId", ""));
-            Assert.Equal("gate123", TestApp.Prefs.GetString("Password", ""));
+            Assert.Equal("", TestApp.Prefs.GetString("Password", null));
             Assert.Contains("guard1", app.Data.Sessions);
         }
 
@@ -62,6 +62,9 @@ namespace eGuardScanner.Tests
             Assert.Equal("Invalid user id or password:guard1", app.LastToast);
             Assert.IsType<loginActivity>(app.Device.Top);
             Assert.False(app.Device.ProgressShowing);
+            TestApp.Failing("IdentityServiceUrl", () => app.SignIn());
+            Assert.Equal("Error occurred. Please contact helpdesk.", app.LastToast);
+            Assert.IsType<loginActivity>(app.Device.Top);
         }
 
         [Fact]
@@ -201,6 +204,8 @@ namespace eGuardScanner.Tests
             Assert.All(new[] { "lblTrailer", "lblVSM", "lblCaseLabel", "txtDriver", "txtDriverName", "txtVehicle" }, id => Assert.Equal("", app.Text(id)));
             Assert.Equal(ViewStatesGone, app.Device.View("txtMessge").Visibility);
             Assert.Equal(ViewStatesGone, app.Device.View("imgProgressInfo").Visibility);
+            app.Do(app.Device.Type("lblTrailer", "T102"), app.Device.Type("lblVSM", "VSM5002"), app.Device.Type("lblCaseLabel", "CL9002"));
+            Assert.Equal("btnDispatch is disabled", app.Device.Tap("btnDispatch"));
         }
 
         static string[] Rows(TestApp app)
@@ -242,6 +247,20 @@ namespace eGuardScanner.Tests
             Assert.False(app.Device.View("btnSubmit").Enabled);
             Assert.Equal(new[] { "Pump Jack", "Hand Truck" }, app.Data.Rows.Select(r => r.EquipmentName));
             Assert.All(app.Data.Rows, r => Assert.Equal((1001, "TR501", "T101", 1, "guard1"), (r.Driver, r.Vehicle, r.Trailer, r.StatusId, r.CreatedBy)));
+        }
+
+        [Fact]
+        public void SubmitThatCannotSaveSaysSoAndCanBeRepeated()
+        {
+            using var app = new TestApp();
+            app.Dispatch();
+            app.Do(app.Device.Type("txtScanner", "EQROLLERS0003"), app.Device.Tap("btnScan"));
+            TestApp.Failing("ServiceUrl", () => app.Do(app.Device.Tap("btnSubmit")));
+            Assert.Equal("There is some error . Please connect with support team.", app.LastToast);
+            Assert.False(app.Device.ProgressShowing);
+            Assert.Empty(app.Data.Rows);
+            app.Do(app.Device.Tap("btnSubmit"));
+            Assert.Equal("Rollers", Assert.Single(app.Data.Rows).EquipmentName);
         }
 
         [Fact]

@@ -73,6 +73,16 @@ namespace eGuardScanner.Tests
             Do(Device.Tap("btnSubmit"));
         }
 
+        /// <summary>Runs the inputs with that service preference pointed at a path the services
+        /// don't serve, so each call the app makes to it fails.</summary>
+        public static void Failing(string service, Action inputs)
+        {
+            var url = Prefs.GetString(service, "");
+            Prefs.Edit().PutString(service, url + "/none/").Commit();
+            inputs();
+            Prefs.Edit().PutString(service, url).Commit();
+        }
+
         public static void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++) Thread.Sleep(50);
