@@ -94,9 +94,8 @@ namespace ReplacementServices
             app.MapPost(scanner + "GetDriverVehicleInfo", (DriverVehicleBDO q) =>
             {
                 var s = d.Sheets.FirstOrDefault(x => x.VSM == q.VSM);
-                if (s == null) return new DriverVehicleBDO { Driver = "", DriverName = "", Vehicle = "", Trailer = "", VSM = "", CaseLabel = "" };
-                if (s.Trailer != q.Trailer || s.CaseLabel != q.CaseLabel)
-                    return new DriverVehicleBDO { Driver = "", DriverName = "", Vehicle = "", Trailer = "", VSM = s.VSM, CaseLabel = "" };
+                if (s == null || s.Trailer != q.Trailer || s.CaseLabel != q.CaseLabel)
+                    return new DriverVehicleBDO { Driver = "", DriverName = "", Vehicle = "", Trailer = "", VSM = s?.VSM ?? "", CaseLabel = "" };
                 return new DriverVehicleBDO { Driver = s.Driver, DriverName = Name(s.Driver), Vehicle = s.Vehicle, Trailer = s.Trailer, VSM = s.VSM, CaseLabel = s.CaseLabel };
             });
 
