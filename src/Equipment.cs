@@ -231,7 +231,7 @@ namespace eGuardScanner
 
         /// <summary>
         /// Only a ticked box adds a row; its label text becomes the equipment name and its status
-        /// is 1.
+        /// is Take.
         /// </summary>
         private void  AddCheckBoxvalues(CheckBox chk)
         {
@@ -241,7 +241,7 @@ namespace eGuardScanner
                 pickupEquipment.Driver = Driver;
                 pickupEquipment.EquipmentName = chk.Text;
                 pickupEquipment.DeliveryDate = this.deliverdate;
-                pickupEquipment.StatusId = 1;
+                pickupEquipment.StatusId = Convert.ToInt32(EqupStatus.Take);
                 pickupEquipment.CreatedDate = DateTime.Now;
                 this.lstDriverBdo.Add(pickupEquipment);
                

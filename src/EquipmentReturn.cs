@@ -450,7 +450,7 @@ namespace eGuardScanner
                 obj.Driver = Driver;
                 obj.EquipmentName = chk.Text;
                 obj.DeliveryDate = DateTime.Now.ToString("MM/dd/yyyy");
-                obj.StatusId = 2;
+                obj.StatusId = Convert.ToInt32(EqupStatus.Retrun);
                 obj.CreatedDate = DateTime.Now;
                 obj.Vehicle = Vehicle;
                 obj.UpdatedBy = UserSession.UserName;

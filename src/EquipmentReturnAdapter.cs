@@ -68,13 +68,13 @@ namespace eGuardScanner
                 view.FindViewById<TextView>(Resource.Id.lbl_ScanCode).Text = item.ScanCode;
                 lblEquipmentId = view.FindViewById<TextView>(Resource.Id.lbl_keyText1);
                 var btnRemove = view.FindViewById<ImageButton>(Resource.Id.imgBtnDelete);
-                // StatusId 1 shows the unselected radio icon and 2 the selected one; any other
+                // Take shows the unselected radio icon and Retrun the selected one; any other
                 // value keeps the layout's default image.
-                if (item.StatusId == 1)
+                if (item.StatusId == Convert.ToInt32(EqupStatus.Take))
                 {
                     btnRemove.SetImageResource(Resource.Drawable.unselect_radio_button_new);
                 }
-                else if (item.StatusId == 2)
+                else if (item.StatusId == Convert.ToInt32(EqupStatus.Retrun))
                 {
                     btnRemove.SetImageResource(Resource.Drawable.radio_button_selected);
                 }

@@ -15,7 +15,7 @@ namespace eGuardScanner.Model.BDO
         public string Vehicle { get; set; }
         public string EquipmentId { get; set; }
         /// <summary>
-        /// Appears to hold an EqupStatus value, where Take is 1.
+        /// Holds an EqupStatus value.
         /// </summary>
         public int StatusId { get; set; }
         public DateTime CreatedDate { get; set; }
