@@ -38,14 +38,13 @@ namespace eGuardScanner
                 // Files matching the pattern are removed first, so at most the newest capture of
                 // that kind stays in the folder.
                 DeleteOldFIles(imgFilePath, filePattern);
-                var fileName = imgFile;
-                var stream = new FileStream(System.IO.Path.Combine(imgFilePath, fileName), FileMode.Create);
+                var stream = new FileStream(System.IO.Path.Combine(imgFilePath, imgFile), FileMode.Create);
                 // PNG is lossless, so the quality argument of 100 has no effect on the output.
                 bitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Png, 100, stream);
                 stream.Close();
                // The status reported to the caller is the upload result, "ok" or "error", not the
                // result of writing the file.
-               status= UplaodFile(fileName,imgFilePath);
+               status= UplaodFile(imgFile,imgFilePath);
             }
             catch (Exception ex)
             {
@@ -236,9 +235,8 @@ namespace eGuardScanner
                 // A missing folder is not an error; nothing is deleted.
                 if (Directory.Exists(fileLocation))
                 {
-                    string selectQuery = deletePattern;
                     var trackedFiles =
-                        Directory.GetFiles(fileLocation, "*" + selectQuery + "*", SearchOption.TopDirectoryOnly);
+                        Directory.GetFiles(fileLocation, "*" + deletePattern + "*", SearchOption.TopDirectoryOnly);
 
                     foreach (var file in trackedFiles)
                     {

@@ -102,7 +102,6 @@ namespace eGuardScanner
             }
             catch (Exception ex)
             {
-                var erroMessage = ex.Message;
             }
             try
             {
@@ -345,8 +344,7 @@ namespace eGuardScanner
             else
             {
 
-                string toast = string.Format("Equipment not found");
-                Toast imgtoast = Toast.MakeText(this, toast, ToastLength.Long);
+                Toast imgtoast = Toast.MakeText(this, "Equipment not found", ToastLength.Long);
                 imgtoast.SetGravity(Android.Views.GravityFlags.Center, 0, 0);
                 imgtoast.Show();
             }

@@ -79,7 +79,6 @@ namespace eGuardScanner
                 // The message line stays hidden until Verify or Dispatch has something to report.
                 txtMessage.Visibility = ViewStates.Gone;
                 txtFooter2 = FindViewById<TextView>(Resource.Id.txtFooter2);
-                var service = new RestService();
                 // Keeps the display awake so the scanner screen does not lock between scans.
                 Window.AddFlags(WindowManagerFlags.KeepScreenOn);
                 btnDispatch.Click += BtnDispatch_Click;
@@ -120,7 +119,6 @@ namespace eGuardScanner
         /// </summary>
         private void LblTrailer_FocusChange(object sender, View.FocusChangeEventArgs e)
         {
-            string strRes = lblTrailer.Text;
             try
             {
                 // A value of 5 to 23 characters makes Substring(20, 4) throw; the empty catch then
@@ -334,15 +332,11 @@ namespace eGuardScanner
                 msg.caseLabel = lblCaseLabel.Text.ToString();
 
                 msg.Vehicle = txtVehicle.Text.ToString();
-                // Convert.ToInt32 throws if UserID is not numeric; the catch below then hides the
-                // spinner and logs the error.
-                msg.UserId = Convert.ToInt32(UserSession.UserID);
+                msg.UserId = UserSession.UserID;
                 // The delivery date is the device's local clock at the moment of the tap.
                 msg.DeliveryDate = System.DateTime.Now;
                 await service.SaveDispatchInformation(msg);
-                var driverValid = new DriverValidateBDO();
-
-                driverValid = service.driverValidateBdo;
+                var driverValid = service.driverValidateBdo;
                 string responseStr = "";
                 txtMessage.Visibility = ViewStates.Visible;
                 var isShowAlert = false;
@@ -419,7 +413,6 @@ namespace eGuardScanner
             {
                 progress.Hide();
                 Android.Util.Log.Error(TAG, "BtnDispatch_Click_Error :" + ex.Message);
-                string errMsg = ex.Message;
                 return;
             }
 

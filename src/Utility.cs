@@ -298,7 +298,6 @@ namespace eGuardScanner
                 }
                 catch (Exception ex)
                 {
-                    string exceptionMessage = ex.Message;
                     return null;
                 }
             }

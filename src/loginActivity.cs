@@ -59,7 +59,6 @@ namespace eGuardScanner
             }
             catch (Exception ex)
             {
-                string exMessage = ex.Message;
             }
         }
 

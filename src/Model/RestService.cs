@@ -65,7 +65,6 @@ namespace eGuardScanner.Model
             upcBdo.UPC = upc;
 
             var uri = new Uri(UPCListUrl);
-            var upcList = new List<UPCBDO>();
             var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(upcBdo), System.Text.Encoding.UTF8, "application/json");
             var request = new HttpRequestMessage() { RequestUri = uri, Method = HttpMethod.Post };
 
@@ -79,7 +78,6 @@ namespace eGuardScanner.Model
             {
                 request.Content = content;
                 response = await client.SendAsync(request);
-                var res = response.Content;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -88,7 +86,6 @@ namespace eGuardScanner.Model
             }
             catch (Exception e)
             {
-                var message = e.Message;
             }
             finally
             {
@@ -112,7 +109,6 @@ namespace eGuardScanner.Model
             {
                 request.Content = content;
                 response = await client.SendAsync(request);
-                var res = response.Content;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -121,7 +117,6 @@ namespace eGuardScanner.Model
             }
             catch (Exception e)
             {
-                var message = e.Message;
             }
             finally
             {
@@ -148,18 +143,12 @@ namespace eGuardScanner.Model
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var userBDO = JsonConvert.DeserializeObject<UserBDO>(await response.Content.ReadAsStringAsync());
-                    UserBdo = userBDO;
-                }
-                else
-                {
-                    var res = response.Content;
+                    UserBdo = JsonConvert.DeserializeObject<UserBDO>(await response.Content.ReadAsStringAsync());
                 }
             }
             catch (Exception ex)
             {
                 // when exception occurs
-                string message = ex.Message;
             }
         }
 
@@ -176,18 +165,15 @@ namespace eGuardScanner.Model
 
                 //Post your response
                 response = await client.PostAsync(uri, content);
-                var res = response.Content;
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var userResponse = JsonConvert.DeserializeObject<GuradTrackingBDO>(await response.Content.ReadAsStringAsync());
-                    GuradBdo = userResponse;
+                    GuradBdo = JsonConvert.DeserializeObject<GuradTrackingBDO>(await response.Content.ReadAsStringAsync());
                 }
             }
             catch (Exception ex)
             {
                 // when exception occurs
-                string message = ex.Message;
             }
             finally
             {
@@ -210,7 +196,6 @@ namespace eGuardScanner.Model
             {
                 request.Content = content;
                 response = await client.SendAsync(request);
-                var res = response.Content;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -221,7 +206,6 @@ namespace eGuardScanner.Model
             }
             catch (Exception e)
             {
-                var message = e.Message;
             }
             finally
             {
@@ -243,7 +227,6 @@ namespace eGuardScanner.Model
             {
                 request.Content = content;
                 response = await client.SendAsync(request);
-                var res = response.Content;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -252,7 +235,6 @@ namespace eGuardScanner.Model
             }
             catch (Exception e)
             {
-                var message = e.Message;
             }
             finally
             {
@@ -271,7 +253,6 @@ namespace eGuardScanner.Model
             {
                 request.Content = content;
                 response = await client.SendAsync(request);
-                var res = response.Content;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -280,7 +261,6 @@ namespace eGuardScanner.Model
             }
             catch (Exception e)
             {
-                var message = e.Message;
             }
             finally
             {
@@ -303,7 +283,6 @@ namespace eGuardScanner.Model
             {
                 request.Content = content;
                 response = await client.SendAsync(request);
-                var res = response.Content;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -312,7 +291,6 @@ namespace eGuardScanner.Model
             }
             catch (Exception e)
             {
-                var message = e.Message;
             }
             finally
             {
@@ -339,7 +317,6 @@ namespace eGuardScanner.Model
             {
                 request.Content = content;
                 response = await client.SendAsync(request);
-                var res = response.Content;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -348,7 +325,6 @@ namespace eGuardScanner.Model
             }
             catch (Exception e)
             {
-                var message = e.Message;
             }
             finally
             {
@@ -373,7 +349,6 @@ namespace eGuardScanner.Model
             {
                 request.Content = content;
                 response = await client.SendAsync(request);
-                var res = response.Content;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -383,13 +358,11 @@ namespace eGuardScanner.Model
             }
             catch (WebException e)
             {
-                var message = e.Message;
             }
             catch (Exception e)
             {
                 // The failure goes on to the caller, which reports it; listEquipment keeps its
                 // previous value.
-                var message = e.Message;
                 throw;
             }
             finally
@@ -412,7 +385,6 @@ namespace eGuardScanner.Model
             {
                 request.Content = content;
                 response = await client.SendAsync(request);
-                var res = response.Content;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -421,11 +393,9 @@ namespace eGuardScanner.Model
             }
             catch (WebException e)
             {
-                var message = e.Message;
             }
             catch (Exception e)
             {
-                var message = e.Message;
             }
             finally
             {
@@ -447,7 +417,6 @@ namespace eGuardScanner.Model
             {
                 request.Content = content;
                 response = await client.SendAsync(request);
-                var res = response.Content;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -456,7 +425,6 @@ namespace eGuardScanner.Model
             }
             catch (Exception e)
             {
-                var message = e.Message;
             }
             finally
             {
