@@ -165,8 +165,8 @@ namespace eGuardScanner
                     break;
                 case "Equp":
                     VibrationOnButtonClick();
-                    Intent ichangepassword = new Intent(this, typeof(EquipmentReturn));
-                    StartActivity(ichangepassword);
+                    Intent iEquipmentReturn = new Intent(this, typeof(EquipmentReturn));
+                    StartActivity(iEquipmentReturn);
 
                     break;
                 case "Home":
@@ -220,20 +220,20 @@ namespace eGuardScanner
                
 
                 await service.GetScannedEquipmentInfo(scanCode);
-                var lstEqup = service.listEquipment;
+                var scannedEquipment = service.equipmentBdo;
                 // The spinner is hidden before the result is checked so every branch below leaves
                 // it closed.
                 progress.Hide();
-                if (lstEqup!=null && (!string.IsNullOrWhiteSpace(lstEqup.EquipmentName)))
+                if (scannedEquipment!=null && (!string.IsNullOrWhiteSpace(scannedEquipment.EquipmentName)))
                 {
                     // Duplicate check is by ScanCode: scanning the same code twice shows "already
                     // been added" and leaves the list unchanged.
-                    if (equipmentList.Where(p => p.ScanCode == lstEqup.ScanCode).Count() == 0)
+                    if (equipmentList.Where(p => p.ScanCode == scannedEquipment.ScanCode).Count() == 0)
                     {
                         EquipmentBDO m = new EquipmentBDO();
-                        m.EquipmentName = lstEqup.EquipmentName;
-                        m.ScanCode = lstEqup.ScanCode;
-                        m.LoadEquipmentId = lstEqup.LoadEquipmentId;
+                        m.EquipmentName = scannedEquipment.EquipmentName;
+                        m.ScanCode = scannedEquipment.ScanCode;
+                        m.LoadEquipmentId = scannedEquipment.LoadEquipmentId;
                         // Inserting at 1 keeps the header row first and shows the newest scan at
                         // the top, just under the header.
                         equipmentList.Insert(1, m);

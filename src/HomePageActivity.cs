@@ -88,8 +88,8 @@ namespace eGuardScanner
                     break;
                 case "Equp":
                     VibrationOnButtonClick();
-                    Intent ichangepassword = new Intent(this, typeof(EquipmentReturn));
-                    StartActivity(ichangepassword);
+                    Intent iEquipmentReturn = new Intent(this, typeof(EquipmentReturn));
+                    StartActivity(iEquipmentReturn);
                     // Finishing here removes the home page from the back stack once another screen
                     // opens.
                     Finish();
@@ -158,18 +158,18 @@ namespace eGuardScanner
         void BtnRetrunEqup_Click(object sender, EventArgs e)
         {
             VibrationOnButtonClick();
-            Intent iInventory = new Intent(this, typeof(EquipmentReturn));
-            StartActivity(iInventory);
+            Intent iEquipmentReturn = new Intent(this, typeof(EquipmentReturn));
+            StartActivity(iEquipmentReturn);
             Finish();
             
         }
         void BtnDispatch_Click(object sender, EventArgs e)
         {
             VibrationOnButtonClick();
-            Intent iInventory = new Intent(this, typeof(MainActivity));
+            Intent iMain = new Intent(this, typeof(MainActivity));
             // Dispatch goes to MainActivity, which sets the DriverInfo that the scan screen
             // checks.
-            StartActivity(iInventory);
+            StartActivity(iMain);
             Finish();
             
         }

@@ -227,16 +227,16 @@ namespace eGuardScanner
                 string responseStr = "";
                 await service.GetDriverVehicleInfo(msg);
                 progress.Hide();
-                // The result is read from the service's lstDrivervehicle after the await, not from
+                // The result is read from the service's driverVehicleBdo after the await, not from
                 // a return value.
-                if (!string.IsNullOrWhiteSpace(service.lstDrivervehicle.Driver) && !string.IsNullOrWhiteSpace(service.lstDrivervehicle.Vehicle) && !string.IsNullOrWhiteSpace(service.lstDrivervehicle.VSM))
+                if (!string.IsNullOrWhiteSpace(service.driverVehicleBdo.Driver) && !string.IsNullOrWhiteSpace(service.driverVehicleBdo.Vehicle) && !string.IsNullOrWhiteSpace(service.driverVehicleBdo.VSM))
                 {
-                    txtDriver.Text = service.lstDrivervehicle.Driver;
-                    txtCaseLabel.Text = service.lstDrivervehicle.CaseLabel;
-                    txtTrailer.Text = service.lstDrivervehicle.Trailer;
-                    txtVehicle.Text = service.lstDrivervehicle.Vehicle;
-                    txtVSM.Text = service.lstDrivervehicle.VSM;
-                    txtDriverName.Text = service.lstDrivervehicle.DriverName;
+                    txtDriver.Text = service.driverVehicleBdo.Driver;
+                    txtCaseLabel.Text = service.driverVehicleBdo.CaseLabel;
+                    txtTrailer.Text = service.driverVehicleBdo.Trailer;
+                    txtVehicle.Text = service.driverVehicleBdo.Vehicle;
+                    txtVSM.Text = service.driverVehicleBdo.VSM;
+                    txtDriverName.Text = service.driverVehicleBdo.DriverName;
                     ShowSuccessErrorImage(true, imgProgressInfo.Id);
                     ShowSuccessErrorImage(true, imgProgressVSM.Id);
                     ShowSuccessErrorImage(true, imgProgressTrailer.Id);
@@ -262,7 +262,7 @@ namespace eGuardScanner
                     ShowSuccessErrorImage(false, imgProgressCaseLabel.Id);
                     // A blank driver with a non-blank VSM gets its own message; every other
                     // failure uses the generic one.
-                    if (string.IsNullOrWhiteSpace(service.lstDrivervehicle.Driver) && !string.IsNullOrWhiteSpace(service.lstDrivervehicle.VSM))
+                    if (string.IsNullOrWhiteSpace(service.driverVehicleBdo.Driver) && !string.IsNullOrWhiteSpace(service.driverVehicleBdo.VSM))
                     {
                         responseStr = "Scanned out information not found.";
                     }

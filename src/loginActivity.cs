@@ -174,9 +174,9 @@ namespace eGuardScanner
                 if (CurrentUser.Status == "Success")
                 {
                     SaveUserSession(userId, password);
-                    GuradTrackingBDO guradTrackingBDOBDO = new GuradTrackingBDO();
-                    guradTrackingBDOBDO.LoginId = UserSession.LoginId;
-                    await rest.CheckUserExistingSession(guradTrackingBDOBDO);
+                    GuradTrackingBDO guradTrackingBDO = new GuradTrackingBDO();
+                    guradTrackingBDO.LoginId = UserSession.LoginId;
+                    await rest.CheckUserExistingSession(guradTrackingBDO);
                     if (rest.GuradBdo.Status == "NewSession")
                     {
                         Intent intent = new Intent(this, typeof(HomePageActivity));

@@ -29,8 +29,8 @@ namespace eGuardScanner.Model
         public UserBDO UserBdo { get; private set; }
         public GuradTrackingBDO GuradBdo { get; private set; }
         public List<DriverEquipmentDetailBDO> listDriverEqup { get; set; }
-        public EquipmentBDO listEquipment { get; set; }
-        public DriverVehicleBDO lstDrivervehicle { get; set; }
+        public EquipmentBDO equipmentBdo { get; set; }
+        public DriverVehicleBDO driverVehicleBdo { get; set; }
         public string EqupStatus { get; set; }
         public DriverValidateBDO driverValidateBdo = new DriverValidateBDO();
 
@@ -352,8 +352,7 @@ namespace eGuardScanner.Model
 
                 if (response.IsSuccessStatusCode)
                 {
-                    // The result is a single EquipmentBDO despite the property name.
-                    listEquipment = JsonConvert.DeserializeObject<EquipmentBDO>(await response.Content.ReadAsStringAsync());
+                    equipmentBdo = JsonConvert.DeserializeObject<EquipmentBDO>(await response.Content.ReadAsStringAsync());
                 }
             }
             catch (WebException e)
@@ -361,7 +360,7 @@ namespace eGuardScanner.Model
             }
             catch (Exception e)
             {
-                // The failure goes on to the caller, which reports it; listEquipment keeps its
+                // The failure goes on to the caller, which reports it; equipmentBdo keeps its
                 // previous value.
                 throw;
             }
@@ -388,7 +387,7 @@ namespace eGuardScanner.Model
 
                 if (response.IsSuccessStatusCode)
                 {
-                    lstDrivervehicle = JsonConvert.DeserializeObject<DriverVehicleBDO>(await response.Content.ReadAsStringAsync());
+                    driverVehicleBdo = JsonConvert.DeserializeObject<DriverVehicleBDO>(await response.Content.ReadAsStringAsync());
                 }
             }
             catch (WebException e)

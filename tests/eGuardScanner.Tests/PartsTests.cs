@@ -159,7 +159,7 @@ namespace eGuardScanner.Tests
             rest.GetScannedEquipmentInfo("EQROLLERS0003").GetAwaiter().GetResult();
             app.Services.StopAsync().GetAwaiter().GetResult();
             Assert.ThrowsAny<System.Net.Http.HttpRequestException>(() => rest.GetScannedEquipmentInfo("EQDOLLY00006").GetAwaiter().GetResult());
-            Assert.Equal(("Rollers", "EQROLLERS0003"), (rest.listEquipment.EquipmentName, rest.listEquipment.ScanCode));
+            Assert.Equal(("Rollers", "EQROLLERS0003"), (rest.equipmentBdo.EquipmentName, rest.equipmentBdo.ScanCode));
             Assert.ThrowsAny<System.Net.Http.HttpRequestException>(() => new RestService().GetScannedEquipmentInfo("EQDOLLY00006").GetAwaiter().GetResult());
         }
 
